@@ -22,8 +22,8 @@ internal class Program
 
     internal static int FirstDifference(byte[] a, byte[] b)
     {
-        int num = Math.Min(a.Length, b.Length);
-        for (int i = 0; i < num; i++)
+        int min = Math.Min(a.Length, b.Length);
+        for (int i = 0; i < min; i++)
         {
             if (a[i] != b[i])
             {
@@ -32,6 +32,6 @@ internal class Program
         }
         // When one array is a prefix of the other, the shorter length marks the first differing
         // position; -1 only when lengths and all bytes match.
-        return a.Length == b.Length ? -1 : num;
+        return a.Length == b.Length ? -1 : min;
     }
 }
