@@ -10,11 +10,11 @@ internal class Program
         // Round trip: binary, XML, back to binary, then compare with the source bytes.
         var package = TimeChargePackage.ReadFromBinary(Path.Combine(@base, "DATA", "TimeCharge.bin"));
         TimeChargePackage.ExportToXml(Path.Combine(@base, "XML", "TimeCharge"), package);
-        var package2 = TimeChargePackage.ImportFromXml(Path.Combine(@base, "XML", "TimeCharge"));
-        string tempPath = Path.Combine(@base, "BIN", "TimeCharge.bin");
-        TimeChargePackage.WriteToBinary(tempPath, package2);
+        var imported = TimeChargePackage.ImportFromXml(Path.Combine(@base, "XML", "TimeCharge"));
+        string rebuilt = Path.Combine(@base, "BIN", "TimeCharge.bin");
+        TimeChargePackage.WriteToBinary(rebuilt, imported);
         byte[] a = File.ReadAllBytes(Path.Combine(@base, "DATA", "TimeCharge.bin"));
-        byte[] b = File.ReadAllBytes(tempPath);
+        byte[] b = File.ReadAllBytes(rebuilt);
         // Counts come from the original read, not the reimported package.
         Console.WriteLine($"Counts={package.ChargeItems.Length},{package.BitCodes.Length},{package.CashCodes.Length}");
         Console.WriteLine($"Roundtrip=len:{a.Length}/{b.Length},firstDiff:{FirstDifference(a, b)}");
